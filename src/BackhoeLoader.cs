@@ -99,6 +99,7 @@ namespace VehicleDynamics
 				{
 					case SeatPositionType.front:
 
+						SetFrontCargoAnchor();
 						frontArm.ArmEnabled = true;
 						backArm.Enabled = false;
 						cargoManager.Reconfigure(frontCargoAnchor.settings);
@@ -111,6 +112,7 @@ namespace VehicleDynamics
 						break;
 					case SeatPositionType.back:
 
+						SetBackCargoAnchor();
 						frontArm.ArmEnabled = false;
 						backArm.Enabled = true;
 						cargoManager.Reconfigure(backCargoAnchor.settings);

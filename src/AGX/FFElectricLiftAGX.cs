@@ -1,5 +1,4 @@
 using UnityEngine;
-using PowertrainModel;
 using AGXUnity;
 using AGXUnity.Utils;
 

@@ -4,9 +4,7 @@ using System;
 using System.Text;
 using VehicleDynamics;
 using VehicleDynamics.AGX;
-using VehicleDynamics.Brake;
 using VehicleDynamics.ComponentBasedModel;
-using VehicleDynamics.Input;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -207,6 +205,8 @@ namespace VehicleDynamics.AGX
         private bool _IsSpawning;
         private bool _isTrimming;
         private bool _hasDoubleFork;
+        private bool _isMovementLocked;
+        private bool _isSideLocked;
 
         /// <summary>
         /// Holds a value steady and only lets a new one through after StepsInSeconds passes. A pass
@@ -412,9 +412,9 @@ namespace VehicleDynamics.AGX
             CalculateTotalMass();
             if (!_isTrimming)
             {
-                // With the engine off, every joint is held where it is. During spawning the
+                // With the engine off or movement locked, every joint is held where it is. During spawning the
                 // command path runs instead, so joints are not frozen mid-placement.
-                if (!engineOn && !_IsSpawning)
+                if ((!engineOn || _isMovementLocked) && !_IsSpawning)
                 {
                     LockElevator();
                     LockColumn();
@@ -652,7 +652,7 @@ namespace VehicleDynamics.AGX
         {
             bool blockMax = cons_side.GetCurrentAngle() > sideRangeController.Range.Max- endOfRunThresholdMeters;
             bool blockMin = cons_side.GetCurrentAngle() < sideRangeController.Range.Min + endOfRunThresholdMeters;
-            if (engineOn && ((NormalizedSideSpeedCmd > 0 && !blockMax) || (NormalizedSideSpeedCmd < 0 && !blockMin)))
+            if (engineOn && !_isSideLocked && ((NormalizedSideSpeedCmd > 0 && !blockMax) || (NormalizedSideSpeedCmd < 0 && !blockMin)))
             {
                 sideSpeedController.Speed = speedSide * NormalizedSideSpeedCmd * HydraulicEffectiveness;
                 sideSpeedController.LockAtZeroSpeed = false;
@@ -890,10 +890,12 @@ namespace VehicleDynamics.AGX
 
         public void SetSideLocked(bool b)
         {
+            _isSideLocked = b;
         }
 
         public void LockAnyMovement(bool islock)
         {
+            _isMovementLocked = islock;
         }
 
         private void SaveRanges()

@@ -1,0 +1,9 @@
+namespace VehicleDynamics.Components
+{
+    /// <summary>
+    /// The live state of one wheel.
+    /// </summary>
+    public interface IWheelState
+    {
+    }
+}

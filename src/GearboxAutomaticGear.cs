@@ -1,0 +1,9 @@
+namespace VehicleDynamics
+{
+    public enum GearboxAutomaticGear
+    {
+        N = 0,
+        D,
+        R
+    }
+}

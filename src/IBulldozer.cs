@@ -1,0 +1,9 @@
+namespace VehicleDynamics
+{
+    /// <summary>
+    /// A bulldozer's own controls.
+    /// </summary>
+    public interface IBulldozer
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace VehicleDynamics
+{
+    public interface IEngineExtended
+    {
+        bool PowerTrainEnabled { get; set; }
+    }
+}

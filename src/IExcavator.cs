@@ -1,0 +1,7 @@
+namespace VehicleDynamics
+{
+    public interface IExcavator
+    {
+        bool Enabled { get; set; }
+    }
+}

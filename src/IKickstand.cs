@@ -1,0 +1,9 @@
+namespace VehicleDynamics
+{
+    /// <summary>
+    /// A motorcycle's kickstand.
+    /// </summary>
+    public interface IKickstand
+    {
+    }
+}

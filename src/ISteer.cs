@@ -1,0 +1,9 @@
+namespace VehicleDynamics
+{
+    /// <summary>
+    /// Steers the vehicle's wheels from a normalized command.
+    /// </summary>
+    public interface ISteer
+    {
+    }
+}

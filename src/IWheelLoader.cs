@@ -1,0 +1,7 @@
+namespace VehicleDynamics
+{
+    public interface IWheelLoader
+    {
+        bool ArmEnabled { get; set; }
+    }
+}
