@@ -67,10 +67,7 @@ namespace VehicleDynamics
             // On axles with no Default wheel the right wheel is used instead, so a wheel pair on
             // an axle still gives one contact point.
             int index = _vehicleBase.GetWheelIndex(axle, VehicleBase.WheelPos.Default);
-            if (index < 0)
-                return -1;
-
-            if (_vehicleBase.wheelState[index] != null)
+            if (index >= 0 && _vehicleBase.wheelState[index] != null)
                 return index;
 
             index = _vehicleBase.GetWheelIndex(axle, VehicleBase.WheelPos.Right);
