@@ -71,7 +71,7 @@ namespace VehicleDynamics
                 return index;
 
             index = _vehicleBase.GetWheelIndex(axle, VehicleBase.WheelPos.Right);
-            if (_vehicleBase.wheelState[index] == null)
+            if (index < 0 || _vehicleBase.wheelState[index] == null)
                 return -1;
             return index;
         }

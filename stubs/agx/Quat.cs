@@ -19,21 +19,22 @@ namespace agx
         }
 
         /// <summary>
-        /// Euler angles in radians for the rotation Rx(x) * Ry(y) * Rz(z); a rotation about a
-        /// single axis gives its angle on that axis and 0 on the others.
+        /// Euler angles in radians about the fixed axes x, then y, then z, that is the rotation
+        /// Rz(z) * Ry(y) * Rx(x); a rotation about a single axis gives its angle on that axis and
+        /// 0 on the others.
         /// </summary>
         public Vec3 getAsEulerAngles()
         {
             double r00 = 1.0 - 2.0 * (_y * _y + _z * _z);
-            double r01 = 2.0 * (_x * _y - _w * _z);
-            double r02 = 2.0 * (_x * _z + _w * _y);
-            double r12 = 2.0 * (_y * _z - _w * _x);
+            double r10 = 2.0 * (_x * _y + _w * _z);
+            double r20 = 2.0 * (_x * _z - _w * _y);
+            double r21 = 2.0 * (_y * _z + _w * _x);
             double r22 = 1.0 - 2.0 * (_x * _x + _y * _y);
 
             return new Vec3(
-                Math.Atan2(-r12, r22),
-                Math.Asin(Math.Clamp(r02, -1.0, 1.0)),
-                Math.Atan2(-r01, r00));
+                Math.Atan2(r21, r22),
+                Math.Asin(Math.Clamp(-r20, -1.0, 1.0)),
+                Math.Atan2(r10, r00));
         }
     }
 }

@@ -32,10 +32,11 @@ namespace VehicleDynamics.Tests
 
             RigidBody body = Scene.AddChild<RigidBody>(vehicle, "WheelFL");
             WheelStateAGX wheel = new WheelStateAGX(body);
-            body.transform.localRotation = Quaternion.Euler(0, 30, 0);
+            body.transform.localRotation = Quaternion.Euler(65, -22, 0);
             body.LinearVelocity = new Vector3(1, 0, 2);
             body.AngularVelocity = new Vector3(0, -3, -4);
-            Assert.Equal(30 * Mathf.Deg2Rad, wheel.steerAngle, 4);
+            Assert.Equal(-22 * Mathf.Deg2Rad, wheel.steerAngle, 4);
+            Assert.Equal(65 * Mathf.Deg2Rad, wheel.angularPosition, 4);
             Assert.Equal(5f, wheel.angularVelocity, 4);
             Assert.Equal(new Vector3(1, 0, 2), wheel.wheelVelocity);
             Assert.Equal("WheelFL", wheel.wheelColName);
@@ -155,6 +156,15 @@ namespace VehicleDynamics.Tests
             Assert.True(meter.IsInclinometerEnabled);
             meter.ApplyParsedSettings(false);
             Assert.False(meter.IsInclinometerEnabled);
+
+            Vehicle noWheels = Scene.NewVehicle<VehicleBase>();
+            InclinometerController idle = NewInclinometer(noWheels);
+            bool ready = false;
+            noWheels.SubscribeVehicleReady(() => ready = true);
+            EngineLoop.Step();
+            Assert.True(ready);
+            Assert.Equal(0f, idle.Slope);
+            Assert.Equal(0f, idle.Grade);
         }
 
         private static MotorcycleLeanWorkarround NewMotorcycle(out Vehicle vehicle)
