@@ -180,7 +180,7 @@ namespace VehicleDynamics.AGX
             double accel = (lifterSpeed - lifterSpeedPrev) / Time.fixedDeltaTime;
 
             if (accel > 1.0 || accel < -1.0) 
-                timer.reset();
+                timer.reset(true);
 
             // Make sure there is some slack time after the lock controller has run. This will degrade the mass calculation frequency but handle it better
             if (timer.getTime() > 250)
@@ -371,7 +371,7 @@ namespace VehicleDynamics.AGX
 
             SaveRanges();
 
-            timer = new agx.Timer(false);
+            timer = new agx.Timer(true);
 
             // Full effectiveness by default. Every commanded speed is multiplied by this value.
             HydraulicEffectiveness = 1f;
@@ -625,7 +625,7 @@ namespace VehicleDynamics.AGX
                 else
                     liftSpeedController.ForceRange = new RangeReal(-4000f, maxForce);
                 
-                lifterActive = true;
+                lifterActive = NormalizedLifterSpeedCmd < 0 || pushed;
             }
             else
                 LockElevator();

@@ -4,21 +4,24 @@ namespace agx
     public class Timer
     {
         private double _startTime;
+        private bool _running;
 
         public Timer(bool startImmediately)
         {
-            reset();
+            reset(startImmediately);
         }
 
-        public void reset()
+        /// <summary>Back to 0; the timer runs on only when startAfterReset is true.</summary>
+        public void reset(bool startAfterReset = false)
         {
             _startTime = UnityEngine.Time.time;
+            _running = startAfterReset;
         }
 
-        /// <summary>Milliseconds since creation or the last reset.</summary>
+        /// <summary>Milliseconds since the last reset while running; 0 while stopped.</summary>
         public double getTime()
         {
-            return (UnityEngine.Time.time - _startTime) * 1000.0;
+            return _running ? (UnityEngine.Time.time - _startTime) * 1000.0 : 0.0;
         }
     }
 }

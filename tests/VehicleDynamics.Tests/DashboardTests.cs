@@ -147,6 +147,9 @@ namespace VehicleDynamics.Tests
             Assert.Equal("37", panel.TargetSpeed.text);
             bus.SetValue(DataBusKey.TargetSpeedInKmH, -0.5f);
             Assert.Equal("-1", panel.TargetSpeed.text);
+            bus.SetValue(DataBusKey.IndicatorsTest, true);
+            bus.SetValue(DataBusKey.IndicatorsTest, false);
+            Lit(true, panel.TargetSpeed);
 
             bus.SetValue(DataBusKey.IsSpeedSetActive, false);
             Lit(false, panel.TargetSpeed);

@@ -126,7 +126,7 @@ namespace TellaDor.HUD
 
             if (_descAutoSpeedMode.TargetSpeed != null)
             {
-                this.SetActive(_descAutoSpeedMode.TargetSpeed, state);
+                this.SetActive(_descAutoSpeedMode.TargetSpeed, _isSpeedVisible);
             }
         }
 
@@ -285,7 +285,8 @@ namespace TellaDor.HUD
 
         private void SetTargetSpeedInPanel(DataBusObject dataBusObject)
         {
-            SetActive(_descAutoSpeedMode.TargetSpeed, _isSpeedVisible);
+            if (_keyState != -1 && !_isInitialAnimation)
+                SetActive(_descAutoSpeedMode.TargetSpeed, _isSpeedVisible);
             // Truncated toward negative infinity: 37.9 shows "37", -0.5 shows "-1".
             _descAutoSpeedMode.TargetSpeed.text = Mathf.FloorToInt((float)dataBusObject.Value).ToString();
         }
@@ -297,14 +298,16 @@ namespace TellaDor.HUD
         private void IsSpeedSetable(DataBusObject dataBusObject)
         {
             _isSpeedVisible = (bool)dataBusObject.Value;
-            SetActive(_descAutoSpeedMode.TargetSpeed, _isSpeedVisible);
+            if (_keyState != -1 && !_isInitialAnimation)
+                SetActive(_descAutoSpeedMode.TargetSpeed, _isSpeedVisible);
         }
 
         private void IsRetarderActive(DataBusObject dataBusObject)
         {
             _isSpeedVisible = (bool)dataBusObject.Value;
 
-            SetActive(_descAutoSpeedMode.RetarderIcon, _isSpeedVisible && _isAutoRetarderMode);
+            if (_keyState != -1 && !_isInitialAnimation)
+                SetActive(_descAutoSpeedMode.RetarderIcon, _isSpeedVisible && _isAutoRetarderMode);
 
         }
 
@@ -314,7 +317,8 @@ namespace TellaDor.HUD
 
             // Any brake input above 0.01 lights the icon regardless of mode; it is the last writer
             // until the next mode or flag change.
-            SetActive(_descAutoSpeedMode.RetarderIcon, value > 0.01f);
+            if (_keyState != -1 && !_isInitialAnimation)
+                SetActive(_descAutoSpeedMode.RetarderIcon, value > 0.01f);
         }
         private void IndicatorsTest(DataBusObject obj)
         {

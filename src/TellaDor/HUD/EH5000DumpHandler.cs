@@ -15,6 +15,7 @@ namespace TellaDor.HUD
 
         private float dumpPosition;
         private bool _isInitialAnimation;
+        private bool _isIndicatorsTest;
         private bool _isInFloatingMode;
         private VehicleDynamics.GearboxAutomaticGear _gear;
         /// <summary>
@@ -253,7 +254,7 @@ namespace TellaDor.HUD
             bool lastStatus = false;
             while (true)
             {
-                if (_keyState != -1 && !_isInitialAnimation)
+                if (_keyState != -1 && !_isInitialAnimation && !_isIndicatorsTest)
                 {
                     // Toggles every 0.3 s (0.6 s period); the condition is re-checked each tick.
                     // Lit only on alternate ticks.
@@ -272,6 +273,7 @@ namespace TellaDor.HUD
             }
 
             var state = (bool)obj.Value;
+            _isIndicatorsTest = state;
 
             ForceDisplayIndicators(state);
 
