@@ -179,7 +179,7 @@ namespace TellaDor.HUD
 
         private void CheckHoistCoroutine()
         {
-            // Keep in step with the conditions on lines 388 and 522.
+            // Keep in step with the conditions in DisplayIndicators and HoistWarningCoroutine.
             if (!_isInFloatingMode && _gear != VehicleDynamics.GearboxAutomaticGear.N && !_gearboxBlocked && _isMoving && dumpPosition == 0f)
             {
                 if (!hoistCoroutineRunning)
@@ -193,8 +193,10 @@ namespace TellaDor.HUD
                 if (hoistCoroutineRunning)
                 {
                     StopCoroutine(HoistCoroutine);
-                    // Stopping may leave the lamp lit mid-blink, so it is switched off explicitly.
-                    this.SetActive(_descDump.HoistLightDumpNotFloating, false);
+                    // Stopping may leave the lamp lit mid-blink, so it is switched off explicitly,
+                    // except during a lamp test, whose end recomputes it.
+                    if (!_isIndicatorsTest)
+                        this.SetActive(_descDump.HoistLightDumpNotFloating, false);
                     hoistCoroutineRunning = false;
                 }
             }
