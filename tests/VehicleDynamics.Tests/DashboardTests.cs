@@ -16,7 +16,7 @@ namespace VehicleDynamics.Tests
         [InlineData(Mode.CruisePreselected, 3)]
         [InlineData(Mode.RetarderPreSelected, 4)]
         [InlineData(Mode.BothPreselected, 3)]
-        public void Job19_AutoSpeedPanel_SweepsTwoSecondsThenLightsOnlyTheBusModeLamp(Mode mode, int lit)
+        public void AutoSpeedPanel_SweepsTwoSecondsThenLightsOnlyTheBusModeLamp(Mode mode, int lit)
         {
             EngineLoop.Reset();
             HScreen screen = NewScreen();
@@ -47,7 +47,7 @@ namespace VehicleDynamics.Tests
         [InlineData(DataBusKey.IsGearboxBlocked, true)]
         [InlineData(DataBusKey.Velocity, 1f)]
         [InlineData(DataBusKey.DumpPosition, 0.5f)]
-        public void Job20_DumpPanel_SweepsShowsDumpUpAndBlinksHoistWarningWhileConditionsHold(DataBusKey key, object failing)
+        public void DumpPanel_SweepsShowsDumpUpAndBlinksHoistWarningWhileConditionsHold(DataBusKey key, object failing)
         {
             EngineLoop.Reset();
             HScreen screen = NewScreen();
@@ -84,7 +84,7 @@ namespace VehicleDynamics.Tests
         }
 
         [Fact]
-        public void Job19And20_LampTest_ForcesTestLayoutRestoresLiveOneIgnoredDuringSweep()
+        public void Panels_LampTest_ForcesTestLayoutRestoresLiveOneIgnoredDuringSweep()
         {
             EngineLoop.Reset();
             HScreen screen = NewScreen();
@@ -110,7 +110,7 @@ namespace VehicleDynamics.Tests
         }
 
         [Fact]
-        public void Job19And20_KeyOff_HidesEverythingAndCancelsTheWaitingSweep()
+        public void Panels_KeyOff_HidesEverythingAndCancelsTheWaitingSweep()
         {
             EngineLoop.Reset();
             HScreen screen = NewScreen();
@@ -135,7 +135,7 @@ namespace VehicleDynamics.Tests
         }
 
         [Fact]
-        public void Job19_TargetSpeedText_ShowsFlooredKmHWhileSpeedSetIsActive()
+        public void AutoSpeedPanel_TargetSpeedText_ShowsFlooredKmHWhileSpeedSetIsActive()
         {
             EngineLoop.Reset();
             HScreen screen = NewScreen();
@@ -156,7 +156,7 @@ namespace VehicleDynamics.Tests
         }
 
         [Fact]
-        public void Job19_RetarderIcon_LitInRetarderModesWithSpeedSetOrWhileBraking()
+        public void AutoSpeedPanel_RetarderIcon_LitInRetarderModesWithSpeedSetOrWhileBraking()
         {
             EngineLoop.Reset();
             HScreen screen = NewScreen();
