@@ -96,22 +96,16 @@ public class AutoSpeedMode : IAutoSpeedMode, IVehiclePhysicsReliant, IVehicleRel
                 }
                 break;
             case PreselectionAutoSpeedMode.Cruise:
-                var val = TargetSpeed + 1;
-                TargetSpeed = val;
-                ModifySpeed(val);
+                ModifySpeed(TargetSpeed + 1);
                 break;
             case PreselectionAutoSpeedMode.Retarder:
-                var val2 = TargetSpeed + 1;
-                TargetSpeed = val2;
-                ModifySpeed(val2);
+                ModifySpeed(TargetSpeed + 1);
                 break;
             case PreselectionAutoSpeedMode.BothPreselected:
                 TargetSpeed += 1;
                 break;
             case PreselectionAutoSpeedMode.Both:
-                var val3 = TargetSpeed + 1;
-                TargetSpeed = val3;
-                ModifySpeed(val3);
+                ModifySpeed(TargetSpeed + 1);
                 break;
             case PreselectionAutoSpeedMode.Off:
                 break;
@@ -157,9 +151,7 @@ public class AutoSpeedMode : IAutoSpeedMode, IVehiclePhysicsReliant, IVehicleRel
                 TargetSpeed -= 1;
                 break;
             case PreselectionAutoSpeedMode.Both:
-                var val = TargetSpeed - 1;
-                TargetSpeed = val;
-                ModifySpeed(val);
+                ModifySpeed(TargetSpeed - 1);
                 break;
             case PreselectionAutoSpeedMode.Off:
                 break;

@@ -15,9 +15,7 @@ public class AutoSpeedModeCAT798 : AutoSpeedMode
         {
            
             case PreselectionAutoSpeedMode.Both:
-                var val = TargetSpeed + 1;
-                TargetSpeed = val;
-                ModifySpeed(val);
+                ModifySpeed(TargetSpeed + 1);
                 break;
 
             case PreselectionAutoSpeedMode.BothPreselected:
@@ -46,9 +44,7 @@ public class AutoSpeedModeCAT798 : AutoSpeedMode
         {
 
             case PreselectionAutoSpeedMode.Both:
-                var val = TargetSpeed - 1;
-                TargetSpeed = val;
-                ModifySpeed(val);
+                ModifySpeed(TargetSpeed - 1);
                 break;
 
             case PreselectionAutoSpeedMode.BothPreselected:
