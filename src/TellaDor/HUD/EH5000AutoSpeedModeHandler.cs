@@ -29,7 +29,7 @@ namespace TellaDor.HUD
 
             _descAutoSpeedMode = this.GetComponent<HDES_EH5000_AutoSpeedMode>();
             base.InitializeComponent(screen, descriptor);
-            _isSpeedVisible = (bool)new DataBusObject(DataBusKey.IsSpeedSetActive, GetValue(DataBusKey.IsSpeedSetActive, false)).Value;
+            _isSpeedVisible = GetValue(DataBusKey.IsSpeedSetActive, false);
                         
             Initialized = true;
         }
