@@ -202,7 +202,7 @@ namespace VehicleDynamics.AGX
         }
         
         private bool _init;
-        private bool _IsSpawning;
+        private bool _isSpawning;
         private bool _isTrimming;
         private bool _hasDoubleFork;
         private bool _isMovementLocked;
@@ -414,7 +414,7 @@ namespace VehicleDynamics.AGX
             {
                 // With the engine off or movement locked, every joint is held where it is. During spawning the
                 // command path runs instead, so joints are not frozen mid-placement.
-                if ((!engineOn || _isMovementLocked) && !_IsSpawning)
+                if ((!engineOn || _isMovementLocked) && !_isSpawning)
                 {
                     LockElevator();
                     LockColumn();
@@ -491,7 +491,7 @@ namespace VehicleDynamics.AGX
         
         public override void OnStartSpawn()
         {
-            _IsSpawning = true;
+            _isSpawning = true;
         }
         
         /// <summary>
@@ -500,9 +500,8 @@ namespace VehicleDynamics.AGX
         /// </summary>
         public override void OnFinishSpawn()
         {
-            _IsSpawning = false;
-            IEnumerator coroutine = trimToZero(1f);
-            StartCoroutine(coroutine);
+            _isSpawning = false;
+            StartCoroutine(trimToZero(1f));
         }
 
         /// <summary>
@@ -587,13 +586,12 @@ namespace VehicleDynamics.AGX
             bool blockMax = cons_lift.GetCurrentAngle() > liftRangeController.Range.Max - endOfRunThresholdMeters;
             bool blockMin = cons_lift.GetCurrentAngle() < liftRangeController.Range.Min + endOfRunThresholdMeters;
 
-            // These locals shadow the fields, so this read leaves the vectors used by the mass
-            // estimate untouched.
-            agx.Vec3 _cachedForceVector = new agx.Vec3();
-            agx.Vec3 _cachedTorqueVector = new agx.Vec3();
+            // Fresh vectors, so this read leaves the vectors used by the mass estimate untouched.
+            agx.Vec3 forceVector = new agx.Vec3();
+            agx.Vec3 torqueVector = new agx.Vec3();
 
-            cons_lift.Native.getLastForce(0, ref _cachedForceVector, ref _cachedTorqueVector);
-            float totalForce = (float) _cachedForceVector.y;
+            cons_lift.Native.getLastForce(0, ref forceVector, ref torqueVector);
+            float totalForce = (float) forceVector.y;
 
             bool pushed = false;
             // Raising is allowed only while the rev-scaled force exceeds the current load force
@@ -771,7 +769,7 @@ namespace VehicleDynamics.AGX
         {
             liftSpeedController.Speed = 0f;
             liftSpeedController.LockAtZeroSpeed = true;
-            liftLockController.Position = (float)cons_lift.GetCurrentAngle();
+            liftLockController.Position = cons_lift.GetCurrentAngle();
             liftLockController.Enable = true;
             liftSpeedController.Enable = true;
             lifterActive = false;
@@ -786,7 +784,7 @@ namespace VehicleDynamics.AGX
             tiltSpeedController.Speed = 0f;
             tiltSpeedController.LockAtZeroSpeed = true;
             tiltLockController.Enable = true;
-            tiltLockController.Position = (float)cons_tilt.GetCurrentAngle();
+            tiltLockController.Position = cons_tilt.GetCurrentAngle();
             tilterActive = false;
         }
         
@@ -798,7 +796,7 @@ namespace VehicleDynamics.AGX
                 sideSpeedController.Speed = 0f;
                 sideSpeedController.LockAtZeroSpeed = true;
                 sideLockController.Enable = true;
-                sideLockController.Position = (float)cons_side.GetCurrentAngle();
+                sideLockController.Position = cons_side.GetCurrentAngle();
                 siderActive = false;
             }
         }
@@ -811,7 +809,7 @@ namespace VehicleDynamics.AGX
                 shiftSpeedController.Speed = 0f;
                 shiftSpeedController.LockAtZeroSpeed = true;
                 shiftLockController.Enable = true;
-                shiftLockController.Position = (float)cons_shift.GetCurrentAngle();
+                shiftLockController.Position = cons_shift.GetCurrentAngle();
                 shifterActive = false;
             }
         }
@@ -826,25 +824,25 @@ namespace VehicleDynamics.AGX
             outerLForkSpeedController.Speed = 0f;
             outerLForkSpeedController.LockAtZeroSpeed = true;
             outerLForkLockController.Enable = true;
-            outerLForkLockController.Position = (float)cons_side_outer_Lfork.GetCurrentAngle();
+            outerLForkLockController.Position = cons_side_outer_Lfork.GetCurrentAngle();
 
             outerRForkSpeedController.Enable = true;
             outerRForkSpeedController.Speed = 0f;
             outerRForkSpeedController.LockAtZeroSpeed = true;
             outerRForkLockController.Enable = true;
-            outerRForkLockController.Position = (float)cons_side_outer_Rfork.GetCurrentAngle();
+            outerRForkLockController.Position = cons_side_outer_Rfork.GetCurrentAngle();
             
             innerLForkSpeedController.Enable = true;
             innerLForkSpeedController.Speed = 0f;
             innerLForkSpeedController.LockAtZeroSpeed = true;
             innerLForkLockController.Enable = true;
-            innerLForkLockController.Position = (float)cons_side_inner_Lfork.GetCurrentAngle();
+            innerLForkLockController.Position = cons_side_inner_Lfork.GetCurrentAngle();
 
             innerRForkSpeedController.Enable = true;
             innerRForkSpeedController.Speed = 0f;
             innerRForkSpeedController.LockAtZeroSpeed = true;
             innerRForkLockController.Enable = true;
-            innerRForkLockController.Position = (float)cons_side_inner_Rfork.GetCurrentAngle();
+            innerRForkLockController.Position = cons_side_inner_Rfork.GetCurrentAngle();
         }
         
         #endregion
@@ -888,9 +886,9 @@ namespace VehicleDynamics.AGX
         {
         }
 
-        public void SetSideLocked(bool b)
+        public void SetSideLocked(bool isLocked)
         {
-            _isSideLocked = b;
+            _isSideLocked = isLocked;
         }
 
         public void LockAnyMovement(bool islock)
