@@ -77,10 +77,10 @@ namespace VehicleDynamics
 		
 		private int SortCargoAnchorSwitcher(CargoAnchorSwitcher a, CargoAnchorSwitcher b)
 		{
-			float aX = vehicle.transform.InverseTransformPoint(a.transform.position).z;
-			float bX = vehicle.transform.InverseTransformPoint(b.transform.position).z;
+			float aZ = vehicle.transform.InverseTransformPoint(a.transform.position).z;
+			float bZ = vehicle.transform.InverseTransformPoint(b.transform.position).z;
 
-			if (aX > bX)
+			if (aZ > bZ)
 				return -1;
 			else
 				return 1;

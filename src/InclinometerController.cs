@@ -126,8 +126,7 @@ namespace VehicleDynamics
                 if (MaxRolling > 180) MaxRolling = 180;
 
                 // The sign is flipped, so the returned roll is the negative of the Unity z angle.
-                var angle = -1f * correctedAngle;
-                return angle;
+                return -1f * correctedAngle;
             }
         }
 
@@ -148,8 +147,7 @@ namespace VehicleDynamics
 
                 if (MaxPitching > 180) MaxPitching = 180;
 
-                var angle = -1f * correctedAngle;
-                return angle;
+                return -1f * correctedAngle;
             }
         }
     }

@@ -197,19 +197,18 @@ public class MotorcycleLeanWorkarround : MonoBehaviour, IVehicleReliant, IMotorc
     private void SetData(int channel, int id, float value)
     {
         // The value is sent as a fixed-point int scaled by 10000. For example, 0.25 becomes 2500.
-        int value_ = Utils.Float2ODBII(value, 10000);
-        motorcycle.data.Set(channel, id, value_);
+        motorcycle.data.Set(channel, id, Utils.Float2ODBII(value, 10000));
     }
 
 
     private void UpdateRearWheel()
     {
-        VehicleBase.WheelState rward = motorcycle.wheelState[rearWheel.index];
+        VehicleBase.WheelState rearWheelState = motorcycle.wheelState[rearWheel.index];
 
         float speed = motorcycle.speed;
         // The rear wheel steers against the lean, up to maxSteerBackAngle degrees, weighted by the
         // speed curve.
-        rward.steerAngle = -LeanInput * maxSteerBackAngle *inclinationCurve.Evaluate(speed / MaxSpeed);
+        rearWheelState.steerAngle = -LeanInput * maxSteerBackAngle *inclinationCurve.Evaluate(speed / MaxSpeed);
     }
 
     private float FilteredLean(float _leanRaw)
