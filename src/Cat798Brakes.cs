@@ -11,36 +11,36 @@ namespace VehicleDynamics {
         /// </summary>
         public override void SetRetarderAndServiceBrake(float value)
         {
-            var r = 0f;
-            var s = 0f;
+            var retarder = 0f;
+            var service = 0f;
             // The emergency brake overrides the pedal and drives the service brake alone.
             if (EmergencyBrake > 0f) 
             {
-                s = EmergencyBrake;
+                service = EmergencyBrake;
             }
             else if (!AutoBrakeEnable()) 
             {
                 if (value < 0.8) 
                 {
-                    r = MathUtils.Scale(value, 0f, 0.8f, 0f, 1f);
+                    retarder = MathUtils.Scale(value, 0f, 0.8f, 0f, 1f);
                 }
                 else 
                 {
-                    r = 1f;
-                    s = MathUtils.Scale(value, 0.8f, 1f, 0f, 1f);
+                    retarder = 1f;
+                    service = MathUtils.Scale(value, 0.8f, 1f, 0f, 1f);
                 }
-                RetarderPedal = r;
-                ServiceBrake = s;
+                RetarderPedal = retarder;
+                ServiceBrake = service;
             }
             else 
             {
                 // Auto-brake forces the full service brake. The stored pedal properties are only
                 // updated in the pedal branch.
-                s= 1f;
+                service = 1f;
             }
 
-            VPvehicle.data.Set(0, 2, Utils.Float2ODBII(r, 10000));
-            VPvehicle.data.Set(0, 4, Utils.Float2ODBII(s, 10000));
+            VPvehicle.data.Set(0, 2, Utils.Float2ODBII(retarder, 10000));
+            VPvehicle.data.Set(0, 4, Utils.Float2ODBII(service, 10000));
         }
 
 
